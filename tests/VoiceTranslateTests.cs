@@ -11,7 +11,7 @@ namespace s2t_expert.Tests
     public class VoiceTranslateTests
     {
         [Fact]
-        public void TranslationIsFetchedAndJoined()
+        public async Task TranslationIsFetchedAndJoined()
         {
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
@@ -30,7 +30,7 @@ namespace s2t_expert.Tests
                     t.Result.Response.Close();
                 });
                 string html = Util.OperateHttpWeb.GetUrltoHtml(prefix + "translate?&doctype=json&type=AUTO&i=你好。再见", "utf-8");
-                serve.Wait();
+                await serve;
                 Assert.Equal("Hello. Goodbye", YouDaoUtil.translateResult(html));
             }
             finally
