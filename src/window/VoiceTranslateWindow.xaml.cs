@@ -135,7 +135,7 @@ namespace s2t_expert.window
         {
             try
             {
-                string htmlStr = Util.OperateHttpWeb.GetUrltoHtml(@"http://fanyi.youdao.com/translate?&doctype=json&type=AUTO&i=" + result, "utf-8");
+                string htmlStr = Util.OperateHttpWeb.GetUrltoHtml(@"http://fanyi.youdao.com/translate?&doctype=json&type=AUTO&i=" + Uri.EscapeDataString(result), "utf-8");
                 string datastr = YouDaoUtil.translateResult(htmlStr);
                 System.Windows.Forms.SendKeys.SendWait(EscapeSendKeys(result));
                 System.Windows.Forms.SendKeys.SendWait(EscapeSendKeys(datastr));
