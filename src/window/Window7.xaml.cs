@@ -73,24 +73,24 @@ namespace s2t_expert.window
         {
             if (DownFlag && globalBorder != null)
             {
-                double RectMixX = globalBorder.Margin.Left;
-                double RectMixY = globalBorder.Margin.Top;
+                double RectMinX = globalBorder.Margin.Left;
+                double RectMinY = globalBorder.Margin.Top;
                 double RectWidth = globalBorder.Width;
                 double RectHeight = globalBorder.Height;
-                double RectMaxWidth = RectMixX + RectWidth;
-                double RectMaxHeight = RectMixY + RectHeight;
+                double RectMaxX = RectMinX + RectWidth;
+                double RectMaxY = RectMinY + RectHeight;
                 System.Windows.Point point = e.GetPosition(this.mainGrid);
                 double scaleX = GlobalBitmap.Width / mainGrid.ActualWidth;//界面单位换算为原图像素
                 double scaleY = GlobalBitmap.Height / mainGrid.ActualHeight;
                 int pixelWidth = (int)(RectWidth * scaleX);
                 int pixelHeight = (int)(RectHeight * scaleY);
-                if (point.X >= RectMixX && point.X <= RectMaxWidth && point.Y >= RectMixY && point.Y <= RectMaxHeight && pixelWidth >= 1 && pixelHeight >= 1)
+                if (point.X >= RectMinX && point.X <= RectMaxX && point.Y >= RectMinY && point.Y <= RectMaxY && pixelWidth >= 1 && pixelHeight >= 1)
                 {
-                    using (Bitmap bitMap = new Bitmap(pixelWidth, pixelHeight))  //定义​新的Bitmap图片   
+                    using (Bitmap bitMap = new Bitmap(pixelWidth, pixelHeight))  //定义新的Bitmap图片   
                     using (Graphics gg = Graphics.FromImage(bitMap))//创建Graphics用于绘图  
                     {
                         Rectangle destRect = new Rectangle(0, 0, pixelWidth, pixelHeight);//Rectangle:定义矩行的大小和位置，指定截图在新图片的左边  
-                        Rectangle srcRect = new Rectangle((int)(RectMixX * scaleX), (int)(RectMixY * scaleY), pixelWidth, pixelHeight); // 指定截图原图的截图区域 
+                        Rectangle srcRect = new Rectangle((int)(RectMinX * scaleX), (int)(RectMinY * scaleY), pixelWidth, pixelHeight); // 指定截图原图的截图区域 
                         gg.DrawImage(GlobalBitmap, destRect, srcRect, GraphicsUnit.Pixel);//GraphicsUnit:测量单位,指定测量单位为像素   
                         Clipboard.SetImage(utils.BitmapImageUtil.getBitMapSourceFromBitmap(bitMap));
                     }
