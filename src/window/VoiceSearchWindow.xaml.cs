@@ -217,7 +217,7 @@ namespace s2t_expert.window
                 //控制控件的进度
                 this.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    PeakProgressBar.Value = (double)peak;
+                    PeakProgressBar.Value = peak;
                 }), System.Windows.Threading.DispatcherPriority.SystemIdle, null);
                 if (peak > 0.01)
                 {
